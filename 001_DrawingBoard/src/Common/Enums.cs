@@ -1,0 +1,11 @@
+namespace DrawingBoard.Common
+{
+    public class UserTypes
+    {
+        public enum DialogResult
+        {
+            OK,
+            Cancel
+        }
+    }      
+}
