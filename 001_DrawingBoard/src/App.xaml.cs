@@ -12,8 +12,8 @@ namespace DrawingBoard
 {
     public partial class App : Application
     {
-        private Color drawColor;
-        public Stack<Stroke> RemovedStrokes;
+        private Color drawColor = DrawingBoard.Common.ConstValue.START_STROKE_COLOR;
+        public Stack<Stroke> RemovedStrokes = new Stack<Stroke>();
 
         /// <summary>
         /// 线条大小
@@ -71,6 +71,14 @@ namespace DrawingBoard
         /// <returns>The root frame of the Phone Application.</returns>
         public PhoneApplicationFrame RootFrame { get; private set; }
 
+        public App()
+        {
+            UnhandledException += Application_UnhandledException;
+            InitializeComponent();
+            InitializePhoneApplication();
+            RootFrame.UriMapper = Resources["UriMapper"] as UriMapper;
+        }
+
         private void Application_Launching(object sender, LaunchingEventArgs e)
         {
             LicenseInformation lic = new LicenseInformation();
@@ -102,6 +110,11 @@ namespace DrawingBoard
             {
                 // A navigation has failed; break into the debugger
                 System.Diagnostics.Debugger.Break();              
+            }
+            else
+            {
+                e.Handled = true;
+                RootFrame.Navigate(new System.Uri("/Views/ErrorPage.xaml?ErrorMessage=" + System.Uri.EscapeDataString(e.Exception.Message), System.UriKind.Relative));
             }
         }
 

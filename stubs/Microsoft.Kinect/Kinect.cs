@@ -135,7 +135,7 @@ namespace Microsoft.Kinect {
     public class KinectSensor {
         public static List<KinectSensor> KinectSensors { get; } = new List<KinectSensor>();
 
-        public KinectStatus Status { get; set; }
+        public KinectStatus Status { get; private set; }
         public bool IsRunning { get; private set; }
         public SkeletonStream SkeletonStream { get; } = new SkeletonStream();
         public ColorImageStream ColorStream { get; } = new ColorImageStream();

@@ -8,5 +8,14 @@ namespace DrawingBoard.Common
     /// </summary>
     public class VisualTreeHelper<T> where T : DependencyObject, new()
     {
+        public T GetFirstParent(DependencyObject element)
+        {
+            DependencyObject parent = VisualTreeHelper.GetParent(element);
+            while (parent != null && !(parent is T))
+            {
+                parent = VisualTreeHelper.GetParent(parent);
+            }
+            return parent as T;
+        }
     }
 }

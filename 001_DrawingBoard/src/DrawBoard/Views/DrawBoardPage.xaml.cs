@@ -34,6 +34,7 @@ namespace DrawingBoard.Views
             rm = new ResourceManager(typeof(AppResource));
 
             EditFlag = true;
+            MakeImageEditableOrUnEditable(EditFlag);
 
             app = Application.Current as App;
             isTrial = app.IsTrial;
@@ -54,8 +55,6 @@ namespace DrawingBoard.Views
             (this.ApplicationBar.Buttons[1] as ApplicationBarIconButton).Text = rm.GetString("UndoKey");
             (this.ApplicationBar.Buttons[2] as ApplicationBarIconButton).Text = rm.GetString("RedoKey");
             (this.ApplicationBar.Buttons[3] as ApplicationBarIconButton).Text = rm.GetString("CameraKey");
-
-            MakeImageEditableOrUnEditable(EditFlag);
 
             if (this.NavigationContext.QueryString.Count>0)
             {

@@ -1,0 +1,6 @@
+namespace DrawingBoard.Resources
+{
+    public class AppResource
+    {
+    }
+}
