@@ -123,7 +123,7 @@ void Show(object element, string indent)
             Console.WriteLine($"{indent}ink: {ink.Strokes.Count} strokes on {Describe(ink.Background)}");
             break;
         case Popup popup:
-            Console.WriteLine($"{indent}popup {(popup.IsOpen ? "open" : "closed")}");
+            Console.WriteLine($"{indent}popup {(popup.IsOpen ? $"open, {popup.Width} wide" : "closed")}");
             if (popup.IsOpen)
             {
                 Show(popup.Child, indent + "  ");
