@@ -167,6 +167,7 @@ public class DrawingBoardTests : IDisposable
         Assert.Equal(new[] { "edit", "undo", "redo", "camera" }, Buttons.Select(b => b.Text));
         Assert.All(Buttons.Skip(1), b => Assert.False(b.IsEnabled));
         Draw(new Point(5, 5), new Point(6, 6));
+        Hold();
         Assert.Single(Ink.Strokes);
 
         Bar("edit");
@@ -292,6 +293,15 @@ public class DrawingBoardTests : IDisposable
         Assert.Empty(((App)Application.Current).RemovedStrokes);
         Assert.Equal(ConstValue.MESSAGE_REPLACE_PICTUERS, MessageBox.Shown[^2]);
         Assert.Equal(ConstValue.MESSAGE_REPLACE_PICTUERS, MessageBox.Shown[^1]);
+    }
+
+    [Fact]
+    public void TheSettingHelperStoresAValueUnderANewKey()
+    {
+        var settings = new IsolatedSettingHelper<int>();
+        settings.SetValue("size", 20);
+        Assert.Equal(20, settings.GetValue("size"));
+        IsolatedStorageSettings.ApplicationSettings.Remove("size");
     }
 
     [Fact]

@@ -15,6 +15,10 @@ namespace DrawingBoard.Common
             {
                 IsolatedStorageSettings.ApplicationSettings[key] = value;
             }
+            else
+            {
+                IsolatedStorageSettings.ApplicationSettings.Add(key, value);
+            }
         }
 
         public T GetValue(string key)

@@ -287,6 +287,7 @@ namespace DrawingBoard.Views
                 (this.ApplicationBar.Buttons[3] as ApplicationBarIconButton).IsEnabled = false;
 
                 //ここらへんが編集して描画してもいいかどうかにかかわってくる
+                this.inkPresenter.Hold -= inkPresenter_Hold;
                 this.inkPresenter.MouseMove -= inkPresenter_MouseMove;
                 this.inkPresenter.MouseLeftButtonDown -= inkPresenter_MouseLeftButtonDown;
                 this.inkPresenter.MouseLeftButtonUp -= inkPresenter_MouseLeftButtonUp;
