@@ -18,7 +18,7 @@ namespace DrawingBoard
         /// <summary>
         /// 线条大小
         /// </summary>
-        private int drawHeight = 10;
+        private int drawHeight = DrawingBoard.Common.ConstValue.START_STROKE_SIZE;
         public int DrawHeight
         {
             get
@@ -34,7 +34,7 @@ namespace DrawingBoard
         /// <summary>
         /// 线条宽度
         /// </summary>
-        private int drawWidth = 10;
+        private int drawWidth = DrawingBoard.Common.ConstValue.START_STROKE_SIZE;
         public int DrawWidth
         {
             get
