@@ -258,11 +258,7 @@ namespace DrawingBoard.Views
         {
             if (inkPresenter.Strokes.Count > 0)
             {
-                int count = inkPresenter.Strokes.Count;
-                if (count > 0)
-                {
-                    inkPresenter.Strokes.Clear();
-                }
+                inkPresenter.Strokes.Clear();
             }
         }
 
